@@ -26,6 +26,22 @@ public class  CrashScoreFX : MonoBehaviour {
 	}
 
 	/// <summary>
+	/// Shows the points, adds them to the crash bonus, then grows to toScale and turns toColor over
+	/// scaleDuration before finishing.
+	/// </summary>
+	public void ShowScore(int score)
+	{
+		text.text = "+" + score;
+		GameManager.Instance.IncrementScoreBonus(score);
+
+		rectTrans.localScale = startScale;
+		text.color = startColor;
+		text.DOColor(toColor, scaleDuration);
+		tweener = DOTween.To(() => rectTrans.localScale, x => rectTrans.localScale = x, startScale * toScale, scaleDuration);
+		tweener.OnComplete(FinishAnimation);
+	}
+
+	/// <summary>
 	/// Destroys the popup, unlike ScoreCounterFX, which only hides its own for reuse.
 	/// </summary>
 	void ExitAnimation()

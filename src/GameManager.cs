@@ -12,9 +12,11 @@ public enum PlayerState
 {
 	Idle,
 	Normal,
-	ChargingUp,
+	Charging,
 	Ready,
 	InTricking,
+	Jumping,
+	SpecialJumping,
 	Crashed,
 }
 

@@ -232,16 +232,16 @@ public class SpawnManager : Singleton<SpawnManager>
 			Debug.LogError ("Could not find front car part anchor bottom left!");
 		}
 
-        Vector3 _blockWidthBottomRightAnchor = Vector3.zero;
+        Vector3 _lastInstanceBottomRightAnchor = Vector3.zero;
 		for (int i = 0; i < lastInstance.childCount; i++) {
 			if (lastInstance.GetChild (i).name == "_BottomRight") {
 				// World position here, unlike the local anchors above, because the front is
 				// positioned directly in world space.
-				_blockWidthBottomRightAnchor = lastInstance.GetChild (i).position;
+				_lastInstanceBottomRightAnchor = lastInstance.GetChild (i).position;
 			}
 		}
         if (_blockWidthBottomLeftAnchor2 != Vector3.zero) {
-			Vector2 gapOffset1 = _blockWidthBottomRightAnchor - _blockWidthBottomLeftAnchor2;
+			Vector2 gapOffset1 = _lastInstanceBottomRightAnchor - _blockWidthBottomLeftAnchor2;
 			carInstanceFront.position = gapOffset1;
 		}
 
