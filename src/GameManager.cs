@@ -481,6 +481,9 @@ public class GameManager : Singleton<GameManager>
 
             if (state == PlayerState.Crashed)
             {
+                // The skater's SkaterChargeUp stops the scrolling on a crash, but it is destroyed
+                // with the skater, so the scrolling is stopped here.
+                ScrollSpeed = 0;
                 // The ragdoll is spawned before SetGameOver so the player object is already
                 // replaced when game over listeners run.
                 SpawnSkaterRagdoll();

@@ -81,7 +81,7 @@ public class SkaterChargeUp : MonoBehaviour {
 						_detectOnce = false;
 						
 						_gm.IncrementScore(50, Vector2.zero);
-					} else {
+					} else if (!rayHit.collider.CompareTag("GapCar")) {
 
 						_detectOnce = true;
 
