@@ -106,13 +106,14 @@ public static class GameConsole
 		return argument == null ? 0f : float.Parse(argument, CultureInfo.InvariantCulture);
 	}
 
-	/// <summary>A button click, as the UI's event system sends it, then one frame.</summary>
+	/// <summary>A button click, as the UI's event system sends it, then two frames (a level loaded at the
+	/// end of the first starts in the second).</summary>
 	static void Click(Action onClick)
 	{
 		try { onClick(); }
 		catch (Exception e) { Engine.Log("error: " + e.GetType().Name + ": " + e.Message); }
 		if (!Engine.QuitRequested)
-			Frames(FrameTime);
+			Frames(2 * FrameTime);
 	}
 
 	/// <summary>Runs frames for the given real time; plays the tutorial panel's clip while it shows.</summary>
@@ -166,7 +167,7 @@ public static class GameConsole
 	public static List<string> VisibleTexts()
 	{
 		return UnityEngine.Object.FindObjectsOfType(typeof(Text)).Cast<Text>()
-			.Where(t => t.IsShown && t.text.Length > 0)
-			.Select(t => t.name + " \"" + t.text + "\"").ToList();
+			.Where(t => t.VisibleAlpha > 0.01f && t.text.Length > 0)
+			.Select(t => t.name + " \"" + t.text + "\"" + (t.VisibleAlpha < 0.5f ? " (faint)" : "")).ToList();
 	}
 }

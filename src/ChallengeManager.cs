@@ -150,8 +150,9 @@ public class ChallengeManager : Singleton<ChallengeManager>
 				if(GameManager.Instance.CurrentScore >= _currentChallenge.value)
 				{
 						// The event fires before CurChal goes up, so handlers get the index of the
-						// challenge just finished. It throws if no handler is subscribed.
-						OnChallengeCompleted(CurrentChallenge);
+						// challenge just finished.
+						if(OnChallengeCompleted != null)
+							OnChallengeCompleted(CurrentChallenge);
 						// CurChal goes up but _currentChallenge stays the same, so another check
 						// in the same session tests the old challenge again.
 						PlayerPrefs.SetInt("CurChal", PlayerPrefs.GetInt("CurChal") + 1);
@@ -163,7 +164,8 @@ public class ChallengeManager : Singleton<ChallengeManager>
 		case ChallengeType.DoTricks:
 				if(GameManager.Instance.TricksPerformed >= _currentChallenge.value)
 				{
-						OnChallengeCompleted(CurrentChallenge);
+						if(OnChallengeCompleted != null)
+							OnChallengeCompleted(CurrentChallenge);
 						PlayerPrefs.SetInt("CurChal", PlayerPrefs.GetInt("CurChal") + 1);
 						return true;
 				}
@@ -173,7 +175,8 @@ public class ChallengeManager : Singleton<ChallengeManager>
 		case ChallengeType.GetCrashPoints:
 				if(GameManager.Instance.BonusScore >= _currentChallenge.value)
 				{
-						OnChallengeCompleted(CurrentChallenge);
+						if(OnChallengeCompleted != null)
+							OnChallengeCompleted(CurrentChallenge);
 						PlayerPrefs.SetInt("CurChal", PlayerPrefs.GetInt("CurChal") + 1);
 						return true;
 				}
@@ -183,7 +186,8 @@ public class ChallengeManager : Singleton<ChallengeManager>
 		case ChallengeType.SkateMeters:
 				if(GameManager.Instance.Distance >= _currentChallenge.value)
 				{
-						OnChallengeCompleted(CurrentChallenge);
+						if(OnChallengeCompleted != null)
+							OnChallengeCompleted(CurrentChallenge);
 						PlayerPrefs.SetInt("CurChal", PlayerPrefs.GetInt("CurChal") + 1);
 						return true;
 				}
@@ -193,7 +197,8 @@ public class ChallengeManager : Singleton<ChallengeManager>
 		case ChallengeType.GetStage:
 				if(SpawnManager.Instance.CurrentStage >= _currentChallenge.value)
 				{
-						OnChallengeCompleted(CurrentChallenge);
+						if(OnChallengeCompleted != null)
+							OnChallengeCompleted(CurrentChallenge);
 						PlayerPrefs.SetInt("CurChal", PlayerPrefs.GetInt("CurChal") + 1);
 						return true;
 				}

@@ -326,7 +326,7 @@ public partial class GUIManager : Singleton<GUIManager>
 		Panel_Challenge.alpha = 0f;
 		ChallengeManager cm = ChallengeManager.Instance;
         // Show Challenge Fail/Success
-        if (cm.CurrentChallenge <= cm.challanges.Length && cm.ChallengeModeEnabled) {
+        if (cm.CurrentChallenge < cm.challanges.Length && cm.ChallengeModeEnabled) {
             bool unlockedCharacter = false;
 
 			int unlockedIndex = 0;

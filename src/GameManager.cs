@@ -262,11 +262,11 @@ public class GameManager : Singleton<GameManager>
     }
 
 
-    /// <summary>
-    /// Raises OnButtonClick without a null check, unlike ShowTutorial and MakeAndShareScreenShot.
-    /// </summary>
     public void ChallengeModeChanged(bool value)
     {
+        if (OnButtonClick == null)
+            return;
+
         if (value == false)
         {
             OnButtonClick("ChalModeDisabled");
@@ -286,7 +286,10 @@ public class GameManager : Singleton<GameManager>
 	public void QuitGame()
 	{
 
-		OnButtonClick ("Quit Game"); //call delegate and report what button is pressed
+		if (OnButtonClick != null)
+			OnButtonClick ("Quit Game"); //call delegate and report what button is pressed
+
+		Application.Quit();
 
 	}
 

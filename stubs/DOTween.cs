@@ -85,8 +85,11 @@ namespace DG.Tweening
 	{
 		internal readonly List<(float start, Tween tween)> items = new List<(float, Tween)>();
 
+		/// <summary>A sequence takes tweens only before it starts; one added later plays on its own.</summary>
 		internal void Add(float start, Tween tween)
 		{
+			if (elapsed > 0 || done)
+				return;
 			DOTween.Running.Remove(tween);
 			items.Add((start, tween));
 			duration = Math.Max(duration, start + tween.duration * Math.Max(tween.loops, 1));
@@ -110,7 +113,12 @@ namespace DG.Tweening
 
 		public static Sequence Append(this Sequence s, Tween t) { s.Add(s.duration, t); return s; }
 		public static Sequence Insert(this Sequence s, float atPosition, Tween t) { s.Add(atPosition, t); return s; }
-		public static Sequence AppendInterval(this Sequence s, float interval) { s.duration += interval; return s; }
+		public static Sequence AppendInterval(this Sequence s, float interval)
+		{
+			if (s.elapsed <= 0 && !s.done)
+				s.duration += interval;
+			return s;
+		}
 	}
 
 	public static class ShortcutExtensions

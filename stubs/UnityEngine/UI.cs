@@ -25,15 +25,16 @@ namespace UnityEngine.UI
 				_crossFade = DOTween.To(() => _fadeAlpha, a => _fadeAlpha = a, alpha, duration).SetUpdate(ignoreTimeScale);
 		}
 
-		/// <summary>Stand-in only: active, and neither it nor a parent CanvasGroup faded out.</summary>
-		public bool IsShown
+		/// <summary>Stand-in only: how opaque a player sees it, cross-fade, colour and parent CanvasGroups
+		/// included; 0 when inactive.</summary>
+		public float VisibleAlpha
 		{
 			get
 			{
 				float alpha = isActiveAndEnabled ? _fadeAlpha * color.a : 0;
 				for (Transform t = transform; t != null; t = t.parent)
 					alpha *= t.gameObject.GetComponents<CanvasGroup>().Aggregate(1f, (a, g) => a * g.alpha);
-				return alpha > 0.01f;
+				return alpha;
 			}
 		}
 	}
