@@ -35,10 +35,7 @@ public static class GameConsole
 		if (dataPath != null)
 			Engine.DataPath = dataPath;
 		UnityEngine.Random.InitState(seed);
-		Engine.QuitRequested = false;
-		Input.SetTouch(false);
-		Time.timeScale = 1f;
-		AudioListener.pause = false;
+		Engine.Reset();
 		Engine.RegisterLevel(0, Scene.Build);
 		Engine.LoadLevel(0);
 		Frames(FrameTime);

@@ -387,6 +387,11 @@ public class JobTests
 	public void Job20_Quit_ReportsTheButtonAndQuits()
 	{
 		Play.Start();
+		string quit = Play.Run("tap", "quit");
+		Assert.Contains("the game has quit", quit);
+		Assert.DoesNotContain("error", quit);
+
+		Play.Start();
 		string reported = null;
 		GameManager.ButtonClick listener = name => reported = name;
 		GameManager.OnButtonClick += listener;

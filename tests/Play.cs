@@ -21,7 +21,6 @@ static class Play
 	{
 		data = data ?? NewDataFolder();
 		Engine.DataPath = data;
-		Engine.TakeLog();
 		foreach (var (key, value) in prefs)
 			PlayerPrefs.SetInt(key, value);
 		GameConsole.Start(seed, data);
