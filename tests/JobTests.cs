@@ -252,8 +252,8 @@ public class JobTests
 	{
 		Play.Start(1, null, ("CurChal", 1));
 		Play.Run("tap");
-		Play.UntilCrash();
-		Play.Run("wait 8", "retry", "wait 0.6");
+		Play.UntilGameOverScreen();
+		Play.Run("retry", "wait 0.6");
 		Assert.Equal(2, PlayerPrefs.GetInt("CurChal"));
 		Assert.Equal("Challenge 3", Gui.Text_ChallengeTitle.text);
 		Assert.Equal("Do <color=#B34F55>1</color> tricks!", Gui.Text_ChallengeText.text);
@@ -268,8 +268,7 @@ public class JobTests
 		Assert.Equal("Toggle_Off", Gui.SettingsChallengeButton.sprite.name);
 		Play.Run("retry", "wait 0.6");
 		Assert.DoesNotContain("Challenge", GameConsole.Report());
-		Play.UntilCrash();
-		Play.Run("wait 8");
+		Play.UntilGameOverScreen();
 		Assert.Equal(0, PlayerPrefs.GetInt("CurChal"));
 		Assert.NotEqual("", Gui.TextGameOverScore.text);
 		Play.Run("challenges");
@@ -301,8 +300,8 @@ public class JobTests
 	{
 		Play.Start();
 		Play.Run("tap");
-		Play.UntilCrash();
-		Play.Run("wait 8", "close skaters", "wait 1", "settings", "wait 1");
+		Play.UntilGameOverScreen();
+		Play.Run("close skaters", "wait 1", "settings", "wait 1");
 		CanvasGroup gameOver = Gui.GameOverScreen.GetComponent<CanvasGroup>();
 		Assert.True(Gui.SettingsPanel.gameObject.activeSelf);
 		Assert.Equal(1f, Gui.SettingsPanel.alpha);
@@ -355,8 +354,8 @@ public class JobTests
 	{
 		Play.Start();
 		Play.Run("tap");
-		Play.UntilCrash();
-		Play.Run("wait 8", "select 1");
+		Play.UntilGameOverScreen();
+		Play.Run("select 1");
 		int highscore = PlayerPrefs.GetInt("Highscore");
 		Play.Run("retry");
 		Assert.Equal(0, Gm.CurrentScore);

@@ -38,6 +38,13 @@ static class Play
 		return UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>().First(c => c.name == name);
 	}
 
+	/// <summary>Crashes, then waits for the game over screen to be in place.</summary>
+	public static string UntilGameOverScreen()
+	{
+		UntilCrash();
+		return Run("wait 8");
+	}
+
 	/// <summary>Runs frames until the skater has crashed (at most 20 s).</summary>
 	public static void UntilCrash()
 	{

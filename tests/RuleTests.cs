@@ -56,15 +56,13 @@ public class RuleTests
 	{
 		Play.Start(1, null, ("CurChal", 2));
 		Play.Run("tap");
-		Play.UntilCrash();
-		Play.Run("wait 8");
+		Play.UntilGameOverScreen();
 		Assert.Equal("Fail :-(", GUIManager.Instance.Text_ChallengeText.text);
 		Assert.Equal(2, PlayerPrefs.GetInt("CurChal"));
 
 		Play.Start(1, null, ("CurChal", 5));
 		Play.Run("tap");
-		Play.UntilCrash();
-		Assert.DoesNotContain("error", Play.Run("wait 8"));
+		Assert.DoesNotContain("error", Play.UntilGameOverScreen());
 		Assert.Equal(GameManager.Instance.CurrentScore.ToString(), GUIManager.Instance.TextGameOverScore.text);
 	}
 

@@ -42,7 +42,6 @@ namespace UnityEngine
 		public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
 		public static bool operator ==(Vector3 a, Vector3 b) { return a.x == b.x && a.y == b.y && a.z == b.z; }
 		public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
-		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { return a + (b - a) * Mathf.Clamp01(t); }
 		public override bool Equals(object o) { return o is Vector3 v && v == this; }
 		public override int GetHashCode() { return HashCode.Combine(x, y, z); }
 		public override string ToString() { return "(" + x.ToString("F2") + ", " + y.ToString("F2") + ", " + z.ToString("F2") + ")"; }
@@ -80,8 +79,6 @@ namespace UnityEngine
 		public Vector3 extents;
 
 		public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
-
-		public Vector3 size { get { return extents * 2f; } }
 	}
 
 	public struct LayerMask

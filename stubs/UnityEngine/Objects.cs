@@ -136,7 +136,6 @@ namespace UnityEngine
 		public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
 		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
 
-		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
 		public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(); }
@@ -186,7 +185,6 @@ namespace UnityEngine
 		[NotCloned] internal readonly List<Transform> children = new List<Transform>();
 		public Vector3 localPosition;
 		public Vector3 localScale = Vector3.one;
-		public Quaternion rotation = Quaternion.identity;
 
 		public Vector3 position
 		{

@@ -39,15 +39,12 @@ namespace UnityEngine
 	public class Collision2D
 	{
 		public Collider2D collider { get; internal set; }
-		public Rigidbody2D rigidbody { get { return collider.attachedRigidbody; } }
 		public GameObject gameObject { get { return collider.gameObject; } }
 	}
 
 	public struct RaycastHit2D
 	{
 		public Collider2D collider { get; internal set; }
-		public Vector2 point { get; internal set; }
-		public float distance { get; internal set; }
 
 		public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
 	}
@@ -180,7 +177,7 @@ namespace UnityEngine
 				if (near < bestDistance)
 				{
 					bestDistance = near;
-					best = new RaycastHit2D { collider = c, distance = near, point = origin + direction * near };
+					best = new RaycastHit2D { collider = c };
 				}
 			}
 			return best;
