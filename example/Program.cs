@@ -108,7 +108,7 @@ public static class GameConsole
 	static void Click(Action onClick)
 	{
 		try { onClick(); }
-		catch (Exception e) { Engine.Log("error: " + e.GetType().Name + ": " + e.Message); }
+		catch (Exception e) { Engine.LogException(e); }
 		if (!Engine.QuitRequested)
 			Frames(2 * FrameTime);
 	}
