@@ -30,7 +30,7 @@ public class ChallengeManager : Singleton<ChallengeManager>
 		get
 		{
 			// Any stored value other than 0 turns challenge mode on, so it is on by default.
-			if(PlayerPrefs.GetInt("ChalMode") == 1)
+			if(PlayerPrefs.GetInt("ChalMode", 1) == 1)
 				return true;
 			else if(PlayerPrefs.GetInt("ChalMode") == 0)
 				return false;

@@ -263,6 +263,7 @@ public class JobTests
 	public void Job13_ChallengeModeToggle_OffMeansNoPanelAndNoResult()
 	{
 		Play.Start();
+		Assert.Equal("Toggle_On", Gui.SettingsChallengeButton.sprite.name);
 		Play.Run("tap", "challenges");
 		Assert.Equal(0, PlayerPrefs.GetInt("ChalMode"));
 		Assert.Equal("Toggle_Off", Gui.SettingsChallengeButton.sprite.name);
