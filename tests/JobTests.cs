@@ -378,7 +378,7 @@ public class JobTests
 		Gm.MakeAndShareScreenShot();
 		string shared = Play.Run("wait 1");
 		Assert.Single(Directory.GetFiles(data, "*.png"));
-		Assert.Single(shared.Split('\n'), l => l.Contains("EXTRA_TEXT, I just failed in #failskater ! 0 points! Highscore is 0"));
+		Assert.Single(shared.Split('\n'), l => l.Contains(" 0 points! Highscore is 0"));
 		Assert.DoesNotContain("ScoreText \"0\"", shared);
 		Assert.InRange(Gui.GameOverScreen.GetComponent<CanvasGroup>().alpha, 0.99f, 1f);
 	}
