@@ -14,6 +14,7 @@ public static class GameConsole
 {
 	public const float FrameTime = 0.02f;
 	static float _tutorialClock;
+	static float _scoreFXClock = -1;
 
 	public static void Main(string[] args)
 	{
@@ -113,14 +114,33 @@ public static class GameConsole
 			Frames(2 * FrameTime);
 	}
 
-	/// <summary>Runs frames for the given real time; plays the tutorial panel's clip while it shows.</summary>
+	/// <summary>Runs frames for the given real time; plays the tutorial panel's and the score label's clips.</summary>
 	public static void Frames(float seconds)
 	{
 		for (int i = 0, n = Math.Max(1, (int)Math.Round(seconds / FrameTime)); i < n && !Engine.QuitRequested; i++)
 		{
 			Engine.Frame(FrameTime);
 			PlayTutorialClip();
+			PlayScoreFXClip();
 		}
+	}
+
+	/// <summary>The "+N" score label's animation, restarted on each activation: its end event,
+	/// ScoreCounterFX.FinishAnimation, once the component's scaleDuration has passed.</summary>
+	static void PlayScoreFXClip()
+	{
+		GUIManager gui = GUIManager.Instance;
+		if (gui == null || !gui.ScoreFXText.gameObject.activeInHierarchy)
+		{
+			_scoreFXClock = -1;
+			return;
+		}
+		var scoreFX = gui.ScoreFXText.GetComponent<ScoreCounterFX>();
+		_scoreFXClock = _scoreFXClock < 0 ? 0 : _scoreFXClock + FrameTime;
+		if (_scoreFXClock < scoreFX.scaleDuration - FrameTime / 2)
+			return;
+		Engine.Send(scoreFX, "FinishAnimation", null);
+		_scoreFXClock = -1;
 	}
 
 	/// <summary>The tutorial panel's animation: AnimateCharge, then StopAnimateCharge 1.5 s later, every 2 s.</summary>

@@ -219,6 +219,10 @@ public static class Scene
 		gui.ScoreCounterText = Label("ScoreCounterText", c, "");
 		gui.ScoreCounterText.gameObject.SetActive(false);
 		gui.ScoreFXText = Label("ScoreFXText", c, "");
+		var scoreFX = gui.ScoreFXText.gameObject.AddComponent<ScoreCounterFX>();
+		scoreFX.toColor = new Color(1f, 0.9f, 0.2f, 0f);
+		scoreFX.toScale = 1.5f;
+		scoreFX.scaleDuration = 1f;
 		gui.ScoreFXText.gameObject.SetActive(false);
 		gui.ChargeFactorProgess = Picture("ChargeFactorProgess", c);
 		gui.TextPaused = Label("TextPaused", c, "Paused");

@@ -73,12 +73,13 @@ public class JobTests
 		Assert.Equal(PlayerState.SpecialJumping, Gm.PlayerState);
 		Assert.Equal(20, Gm.CurrentScore);
 		Assert.Equal("20", Gui.ScoreText.text);
-		Assert.Equal("+20", Gui.ScoreFXText.text);
+		Assert.Contains("ScoreFXText \"+20\"", jump);
 		Assert.Equal(1, Gm.TricksPerformed);
 		Assert.Contains("sound: JumpUp", jump);
 		Assert.Contains("sound: SpecialPoint", jump);
 
 		string landing = Play.Run("wait 2");
+		Assert.DoesNotContain("ScoreFXText", landing);
 		Assert.Contains("sound: Scream", landing);
 		Assert.Contains("sound: HitGround", landing);
 		Assert.Equal(PlayerState.Idle, Gm.PlayerState);
