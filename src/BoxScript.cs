@@ -35,6 +35,7 @@ public class BoxScript : MonoBehaviour
 	void OnSpawned()
 	{
 		_isBomb = false;
+		hasCrashedInto = false;
 		
 		if(sprite == null)
 			sprite = GetComponent<tk2dSprite>();
@@ -109,6 +110,7 @@ public class BoxScript : MonoBehaviour
 		{
 			gameObject.layer = 9;
 			Destroy(rg);
+			hasRigidbody = false;
 		}
 	}
 	

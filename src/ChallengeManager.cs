@@ -104,9 +104,9 @@ public class ChallengeManager : Singleton<ChallengeManager>
 		float[] returnArray = new float[2];
 		for(int i=0; i<characterUnlockNr.Length; i++)
 		{
-			// Reaching an unlock exactly gives [previous, 1]. With a list of [0, 5, 10] and
-			// CurChal at 5, the result is [(5-1-0)/5, 1] = [0.8, 1].
-			if(characterUnlockNr[i] == playerPrefsChallenges)
+			// Reaching an unlock after the first exactly gives [previous, 1]. With a list of
+			// [0, 5, 10] and CurChal at 5, the result is [(5-1-0)/5, 1] = [0.8, 1].
+			if(i > 0 && characterUnlockNr[i] == playerPrefsChallenges)
 			{
 				float returnPrevious = (float)(playerPrefsChallenges-1-characterUnlockNr[i-1]) / (float)(characterUnlockNr[i]-characterUnlockNr[i-1]); // letztes
 				float returnNext = 1f;

@@ -44,7 +44,7 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
     {
 
         // Destroys a later copy if an instance is already cached.
-        if (_instance)
+        if (_instance && _instance != this)
         {
             DestroyImmediate(gameObject);
         }

@@ -103,6 +103,7 @@ public class SoundManager : Singleton<SoundManager>
 	public void MuteSounds(){
         if (PlayerPrefs.GetInt("AudioMuted") == 1)
         {
+            audioListener.enabled = true;
             AudioListener.pause = false;
             PlayerPrefs.SetInt("AudioMuted", 0);
         }

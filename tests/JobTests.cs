@@ -222,7 +222,17 @@ public class JobTests
 		Assert.True(Gm.BonusScore > 0);
 		Assert.Equal("+" + Gm.BonusScore, Gui.BonusScoreText.text);
 		Assert.Contains("CrashScore(Clone) \"+", hit);
-		Assert.Contains(Object.FindObjectsOfType(typeof(BoxScript)).Cast<BoxScript>(), b => b.GetComponent<Rigidbody2D>() != null);
+		BoxScript struck = Object.FindObjectsOfType(typeof(BoxScript)).Cast<BoxScript>().First(b => b.GetComponent<Rigidbody2D>() != null);
+
+		// a struck box back from the pool is struck anew: end colour (and points) again, and it falls again
+		var pool = PathologicalGames.PoolManager.Pools["Pool"];
+		pool.Despawn(struck.transform, pool.transform);
+		Play.Run("wait 0.1");
+		Gm.RagdollInstance.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
+		Assert.Same(struck.transform, pool.Spawn(SpawnManager.Instance.Stages[0].BoxPrefab.transform, Gm.RagdollInstance.position, Quaternion.identity));
+		Play.Run("wait 0.3");
+		Assert.Equal(struck.EndTagColor, struck.GetComponent<tk2dSprite>().color);
+		Assert.NotNull(struck.GetComponent<Rigidbody2D>());
 	}
 
 	[Fact]
@@ -295,6 +305,11 @@ public class JobTests
 		Play.Run("mute");
 		Assert.False(AudioListener.pause);
 		Assert.Equal("Toggle_On", Gui.SettingsMuteButton.sprite.name);
+
+		// started muted, unmuting turns the listener back on
+		Play.Start(1, null, ("AudioMuted", 1));
+		Play.Run("tap", "mute");
+		Assert.True(Camera.main.GetComponent<AudioListener>().enabled);
 	}
 
 	[Fact]

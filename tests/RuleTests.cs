@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>The rules the jobs rest on: challenges, unlock progress, car block clean-up, crash points.</summary>
+/// <summary>The rules the jobs rest on: challenges, unlock progress, singletons, car block clean-up, crash points.</summary>
 public class RuleTests
 {
 	[Theory]
@@ -67,6 +67,7 @@ public class RuleTests
 	}
 
 	[Theory]
+	[InlineData(0, 0f, 0f)]
 	[InlineData(3, 0f, 0.5f)]
 	[InlineData(4, 0.5f, 1f)]
 	[InlineData(6, 1f, 1f)]
@@ -75,6 +76,23 @@ public class RuleTests
 		Play.Start();
 		PlayerPrefs.SetInt("CurChal", doneChallenges);
 		Assert.Equal(new[] { before, after }, ChallengeManager.Instance.GetPercentages());
+	}
+
+	class ReadsChallengeManagerOnAwake : MonoBehaviour
+	{
+		void Awake() { _ = ChallengeManager.Instance; }
+	}
+
+	[Fact]
+	public void Singleton_ReadBeforeItsOwnAwake_StaysTheInstance()
+	{
+		Engine.RegisterLevel(99, () =>
+		{
+			new GameObject("Reader").AddComponent<ReadsChallengeManagerOnAwake>();
+			new GameObject("ChallengeManager").AddComponent<ChallengeManager>();
+		});
+		Engine.LoadLevel(99);
+		Assert.True(ChallengeManager.Instance != null);
 	}
 
 	[Fact]
