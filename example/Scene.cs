@@ -26,7 +26,7 @@ public static class Scene
 		player.tag = "Player";
 		player.layer = 8;
 		var body = player.AddComponent<Rigidbody2D>();
-		body.mass = 0.175f;
+		body.mass = 0.0875f;
 		body.gravityScale = 1.6f;
 		Collider(player, 0.3f, 0.6f);
 		GameObject ray = Obj("GroundRayCastPosition", player.transform, -3f, RoofY + 0.05f);

@@ -41,6 +41,7 @@ public class BoxScript : MonoBehaviour
 			sprite = GetComponent<tk2dSprite>();
 		
 		sprite.SetSprite("Obstacles_Stage1_Box");
+		sprite.color = Color.white;
 
 		// Bands over value: below 0.8 gives tier 0; 0.8 to 0.9 gives tier 1, half of them bombs
 		// (5% overall); 0.9 to 0.95 gives tier 2; 0.95 to 0.98 gives tier 3 or a 250-point bomb;

@@ -78,10 +78,12 @@ public partial class GUIManager : Singleton<GUIManager>
 	
     private void Awake()
     {
-        // Duplicate managers destroy themselves. Execution still continues below on the object
-        // being destroyed.
+        // Duplicate managers destroy themselves and stop here.
         if (Instance != this)
+        {
             DestroyImmediate(gameObject);
+            return;
+        }
 			
 		_gm = Singleton<GameManager>.Instance;
 		_baseSpeed = _gm.BaseSpeed;
@@ -329,12 +331,12 @@ public partial class GUIManager : Singleton<GUIManager>
         if (cm.CurrentChallenge < cm.challanges.Length && cm.ChallengeModeEnabled) {
             bool unlockedCharacter = false;
 
-			int unlockedIndex = 0;
+			int unlockedIndex = cm.unlockedCharacters.Length - 1;
 
 			// Finds the last unlocked skater: stops at the first locked slot and takes the one
 			// before it. Example: unlocked flags {true, true, false} give index 1. If slot 0 is
 			// locked the index is -1 and the icon is left unchanged; if every slot is unlocked the
-			// loop never matches and the index stays 0.
+			// loop never matches and the index stays at the last slot.
 			for (int i = 0; i < cm.unlockedCharacters.Length; i++) {
 				if (!cm.unlockedCharacters[i]) {
 					unlockedIndex = i - 1;

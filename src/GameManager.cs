@@ -207,10 +207,10 @@ public class GameManager : Singleton<GameManager>
 		//only allow one Instance of gamemanager in a scene
 		_score = 0;
 		_multiplierAmount = 0;
-		// DestroyImmediate does not stop this method; the rest of Awake still runs on the
-		// duplicate.
+		// A duplicate destroys itself and stops here.
 		if (Singleton<GameManager>.Instance != this) {
 			DestroyImmediate (gameObject);
+			return;
 		}
 
         // Runs before the defaults below so they are written fresh after a wipe.

@@ -42,7 +42,8 @@ public class SkaterAnimation : MonoBehaviour {
 			
 			yield return new WaitForSeconds (0.3f);
 			
-			Head.SetSprite ("Skater" + _currentCharacterNr + "_New_Head");
+			if (Bubble.activeSelf == false)
+				Head.SetSprite ("Skater" + _currentCharacterNr + "_New_Head");
 		}
 	}
 

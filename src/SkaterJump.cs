@@ -124,7 +124,8 @@ public class SkaterJump : MonoBehaviour
 			// The same force goes to each child body so the ragdoll parts rise with the skater.
 			foreach(Rigidbody2D childRgb in GetComponentsInChildren<Rigidbody2D>()) {
 
-				childRgb.AddForce(Vector2.up * finalJumpForce);
+				if (childRgb != _rgb)
+					childRgb.AddForce(Vector2.up * finalJumpForce);
 
 			}
 

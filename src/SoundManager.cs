@@ -30,9 +30,10 @@ public class SoundManager : Singleton<SoundManager>
 
 	private void Awake()	{
         lastFXSourceIndex = 0;
-        // DestroyImmediate does not end Awake; a duplicate still builds its audio sources.
+        // A duplicate destroys itself and builds no audio sources.
         if (Singleton<SoundManager>.Instance != this) {
 			DestroyImmediate(gameObject);
+			return;
 		}
 		
 		//setting music audio source
