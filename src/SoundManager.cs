@@ -104,8 +104,7 @@ public class SoundManager : Singleton<SoundManager>
 	public void MuteSounds(){
         if (PlayerPrefs.GetInt("AudioMuted") == 1)
         {
-            audioListener.enabled = true;
-            AudioListener.pause = false;
+            CheckMute(false);
             PlayerPrefs.SetInt("AudioMuted", 0);
         }
         else
