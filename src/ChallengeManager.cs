@@ -67,7 +67,7 @@ public class ChallengeManager : Singleton<ChallengeManager>
 				if(ChallengeModeEnabled)
 				{
 						_currentChallenge = challanges[PlayerPrefs.GetInt("CurChal")];
-						Singleton<GUIManager>.Instance.ShowChallengePanel();
+						GUIManager.Instance.ShowChallengePanel();
 				}
 		}
 	}
@@ -76,16 +76,16 @@ public class ChallengeManager : Singleton<ChallengeManager>
 	{
 		if(ChallengeModeEnabled)
 		{
-			Singleton<GameManager>.Instance.ChallengeModeChanged(false);
+			GameManager.Instance.ChallengeModeChanged(false);
 			PlayerPrefs.SetInt("ChalMode",0);
 		}
 		else if(!ChallengeModeEnabled)
 		{
-			Singleton<GameManager>.Instance.ChallengeModeChanged(true);
+			GameManager.Instance.ChallengeModeChanged(true);
 			PlayerPrefs.SetInt("ChalMode",1);
 		}
 
-		Singleton<GUIManager>.Instance.UpdateSettingsToggles();
+		GUIManager.Instance.UpdateSettingsToggles();
 	}
 
 	public void UnlockCharacter(int nr)

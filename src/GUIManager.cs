@@ -85,7 +85,7 @@ public partial class GUIManager : Singleton<GUIManager>
             return;
         }
 			
-		_gm = Singleton<GameManager>.Instance;
+		_gm = GameManager.Instance;
 		_baseSpeed = _gm.BaseSpeed;
         _maxSpeed = _gm.MaxSpeed;
 

@@ -23,7 +23,7 @@ public enum PlayerState
 
 /// <summary>
 /// Central game state for one scene: score, bonus, distance, player state, game over and screenshot
-/// sharing. Other scripts reach it through Singleton&lt;GameManager&gt;.Instance.
+/// sharing. Other scripts reach it through GameManager.Instance.
 /// </summary>
 public class GameManager : Singleton<GameManager>
 {
@@ -208,7 +208,7 @@ public class GameManager : Singleton<GameManager>
 		_score = 0;
 		_multiplierAmount = 0;
 		// A duplicate destroys itself and stops here.
-		if (Singleton<GameManager>.Instance != this) {
+		if (Instance != this) {
 			DestroyImmediate (gameObject);
 			return;
 		}

@@ -17,7 +17,7 @@ public class MiddleScrollScript : MonoBehaviour {
 	void Start () {
 		_myTransform = transform;
 		_vectorRight = new Vector3(1.0f, 0.0f, 0.0f);
-		_gm = Singleton<GameManager>.Instance;
+		_gm = GameManager.Instance;
 	}
 
 // Update is called once per frame

@@ -30,7 +30,7 @@ public class MiddleScrollScriptNew : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {
-		_gm = Singleton<GameManager>.Instance;
+		_gm = GameManager.Instance;
 		_myTransform = transform;
 		// Children added after Start are never scrolled, because only this cached list is walked.
 		for(int i=0; i< _myTransform.childCount; i++)

@@ -19,7 +19,7 @@ public class MoveEnvironment : MonoBehaviour {
 	void Update () {
 			// Keeps moving during states other than Crashed. A GameManager must exist, or this
 			// line throws.
-			if(Singleton<GameManager>.Instance.PlayerState != PlayerState.Crashed)
-			_myTransform.position -= Vector3.right * (Time.deltaTime * speed * Singleton<GameManager>.Instance.ScrollSpeed);
+			if(GameManager.Instance.PlayerState != PlayerState.Crashed)
+			_myTransform.position -= Vector3.right * (Time.deltaTime * speed * GameManager.Instance.ScrollSpeed);
 	}
 }

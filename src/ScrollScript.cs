@@ -47,8 +47,8 @@ public class ScrollScript : MonoBehaviour {
 			_spriteList.Add(spr);
 		}
 		_myTransform = transform;
-		_gm = Singleton<GameManager>.Instance;
-		_sm = Singleton<SpawnManager>.Instance;
+		_gm = GameManager.Instance;
+		_sm = SpawnManager.Instance;
 		_vectorRight = new Vector3(1.0f, 0.0f, 0.0f);
 	}
 

@@ -31,7 +31,7 @@ public class SoundManager : Singleton<SoundManager>
 	private void Awake()	{
         lastFXSourceIndex = 0;
         // A duplicate destroys itself and builds no audio sources.
-        if (Singleton<SoundManager>.Instance != this) {
+        if (Instance != this) {
 			DestroyImmediate(gameObject);
 			return;
 		}

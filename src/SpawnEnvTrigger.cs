@@ -18,7 +18,7 @@ public class SpawnEnvTrigger : MonoBehaviour {
 				if(col.gameObject.CompareTag(TriggerTag) && _currentBlock != col.gameObject.transform)
 				{
 						_currentBlock = col.gameObject.transform;
-						Singleton<SpawnManager>.Instance.CreateNextCarBlock(_currentBlock);
+						SpawnManager.Instance.CreateNextCarBlock(_currentBlock);
 				}
 		}
 }
