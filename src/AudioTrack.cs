@@ -48,24 +48,21 @@ public class AudioTrack
 		/// </summary>
 		public float GetRMS()
 		{
-				float rms = CalcRMSForChannel(0);
-				rms +=CalcRMSForChannel(1);
-				return rms;
+				return CalcRMSForChannel(0) + CalcRMSForChannel(1);
 		}
 
 		private float CalcRMSForChannel(int channel)
 		{
 				// A window of 4096 samples. GetOutputData needs a power-of-two array length.
 				var N = 4096; // RMS window
-				float[] waveData= new float[4096];
+				float[] waveData= new float[N];
 				_audioSource.GetOutputData(waveData, channel);
 				float sqrSum =0f;
 				for (var i=0; i<N; i++)
 				{
 						sqrSum += waveData[i]*waveData[i];
 				}
-				float rms = Mathf.Sqrt(sqrSum/N);
-				return rms;
+				return Mathf.Sqrt(sqrSum/N);
 		}
 
 		public void DrawSpectrum()

@@ -108,7 +108,7 @@ public class ChallengeManager : Singleton<ChallengeManager>
 			// [0, 5, 10] and CurChal at 5, the result is [(5-1-0)/5, 1] = [0.8, 1].
 			if(i > 0 && characterUnlockNr[i] == playerPrefsChallenges)
 			{
-				float returnPrevious = (float)(playerPrefsChallenges-1-characterUnlockNr[i-1]) / (float)(characterUnlockNr[i]-characterUnlockNr[i-1]); // letztes
+				float returnPrevious = (float)(playerPrefsChallenges-1-characterUnlockNr[i-1]) / (characterUnlockNr[i]-characterUnlockNr[i-1]); // letztes
 				float returnNext = 1f;
 
 				returnArray[0]= returnPrevious;
@@ -122,8 +122,8 @@ public class ChallengeManager : Singleton<ChallengeManager>
 				if(playerPrefsChallenges == 0)
 					returnPrevious = 0f;
 				else
-					returnPrevious = (float)(playerPrefsChallenges-1-characterUnlockNr[i-1]) / (float)(characterUnlockNr[i]-characterUnlockNr[i-1]); // letztes
-				float returnNext = (float)(playerPrefsChallenges-characterUnlockNr[i-1]) / (float)(characterUnlockNr[i]-characterUnlockNr[i-1]);
+					returnPrevious = (float)(playerPrefsChallenges-1-characterUnlockNr[i-1]) / (characterUnlockNr[i]-characterUnlockNr[i-1]); // letztes
+				float returnNext = (float)(playerPrefsChallenges-characterUnlockNr[i-1]) / (characterUnlockNr[i]-characterUnlockNr[i-1]);
 
 				returnArray[0]= returnPrevious;
 				returnArray[1]= returnNext;

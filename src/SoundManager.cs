@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using System.Collections.Generic;
 
 /// <summary>
 /// Plays music on one looping source and effects round-robin across five sources so overlapping
@@ -25,8 +24,6 @@ public class SoundManager : Singleton<SoundManager>
 	private AudioSource[] fxAudioSources = new AudioSource[5];
 	private int lastFXSourceIndex;
 	private AudioListener audioListener;
-
-    private static Dictionary<string, int> cf;
 
 	private void Awake()	{
         lastFXSourceIndex = 0;
