@@ -19,7 +19,7 @@ public class FXPeng : MonoBehaviour
 			sprite = GetComponent<tk2dSprite> ();			
 		
 		// Despawned objects keep double scale, so reset before growing again.
-		sprite.scale = new Vector3 (1, 1, 1);
+		sprite.scale = Vector3.one;
 	    tweener = DOTween.To(() => {return sprite.scale; }, x=> sprite.scale = x, new Vector3(2,2,2), .4f);
 	    tweener.OnComplete(ExitAnimation);
     }

@@ -195,7 +195,7 @@ public partial class GUIManager : Singleton<GUIManager>
 			// Resets position and scale every call so repeated stage banners always start from the
 			// same spot.
 			StageText.rectTransform.anchoredPosition = new Vector2(0, 166);
-            StageText.rectTransform.localScale = new Vector3(1, 1, 1);
+            StageText.rectTransform.localScale = Vector3.one;
             StageText.text = "Stage " + NextStageNr;
 			stageSeq.Append(DOTween.To(
                 () => StageText.rectTransform.anchoredPosition,

@@ -16,7 +16,7 @@ public class MiddleScrollScript : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		_myTransform = transform;
-		_vectorRight = new Vector3(1.0f, 0.0f, 0.0f);
+		_vectorRight = Vector3.right;
 		_gm = GameManager.Instance;
 	}
 

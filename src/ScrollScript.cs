@@ -49,7 +49,7 @@ public class ScrollScript : MonoBehaviour {
 		_myTransform = transform;
 		_gm = GameManager.Instance;
 		_sm = SpawnManager.Instance;
-		_vectorRight = new Vector3(1.0f, 0.0f, 0.0f);
+		_vectorRight = Vector3.right;
 	}
 
 	// Use this for initialization
