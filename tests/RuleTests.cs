@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>The rules the jobs rest on: challenges, unlock progress, singletons, car block clean-up, crash points.</summary>
+/// <summary>The rules the gameplay rests on: challenges, unlock progress, singletons, car block clean-up, crash points.</summary>
 public class RuleTests
 {
 	[Theory]

@@ -5,14 +5,14 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>One test a job of JOBS.md, through the example's scene and commands (seed 1 crashes at about 6.5 s).</summary>
-public class JobTests
+/// <summary>One test for each thing the game does, through the example's scene and commands (seed 1 crashes at about 6.5 s).</summary>
+public class GameplayTests
 {
 	static GameManager Gm { get { return GameManager.Instance; } }
 	static GUIManager Gui { get { return GUIManager.Instance; } }
 
 	[Fact]
-	public void Job01_StartRun_TutorialOnFirstStartOnly_ThenStageOne()
+	public void StartRun_TutorialOnFirstStartOnly_ThenStageOne()
 	{
 		string data = Play.Start(1, null, ("SelectedCharacter", 2));
 		Assert.True(Gui.PanelTutorialScreen.gameObject.activeSelf);
@@ -32,7 +32,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job02_Tutorial_AnimatesAndTapDismisses_ButtonShowsItAgain()
+	public void Tutorial_AnimatesAndTapDismisses_ButtonShowsItAgain()
 	{
 		Play.Start();
 		var tutorial = Gui.PanelTutorialScreen.GetComponentInChildren<SkaterTutorial>();
@@ -56,7 +56,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job03_ChargeAndJump_ScoresMultiplierTimesBoxPoints()
+	public void ChargeAndJump_ScoresMultiplierTimesBoxPoints()
 	{
 		Play.Start();
 		Play.Run("tap");
@@ -87,7 +87,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job04_AirJumps_ScoreTenUpToMaxJumpsInAir()
+	public void AirJumps_ScoreTenUpToMaxJumpsInAir()
 	{
 		Play.Start();
 		Play.Run("tap", "tap", "wait 0.2");
@@ -99,7 +99,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job05_ScrollingAndDistance_FollowTheScrollSpeed()
+	public void ScrollingAndDistance_FollowTheScrollSpeed()
 	{
 		Play.Start();
 		Play.Run("tap");
@@ -123,7 +123,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job06_LevelGeneration_BuildsTheNextCarBlockWithBoxes()
+	public void LevelGeneration_BuildsTheNextCarBlockWithBoxes()
 	{
 		Play.Start();
 		Play.Run("tap");
@@ -148,7 +148,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job07_GapScore_FiftyOncePerGapCar()
+	public void GapScore_FiftyOncePerGapCar()
 	{
 		Play.Start();
 		Play.Run("tap", "wait 6.4");
@@ -156,7 +156,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job08_Stages_AdvanceUpToSevenAndSwitchTheBackground()
+	public void Stages_AdvanceUpToSevenAndSwitchTheBackground()
 	{
 		Play.Start();
 		Play.Run("tap");
@@ -181,7 +181,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job09_Crash_SpawnsTheRagdollAndStopsEverything()
+	public void Crash_SpawnsTheRagdollAndStopsEverything()
 	{
 		Play.Start(1, null, ("SelectedCharacter", 3));
 		Play.Run("tap");
@@ -204,7 +204,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job10_CrashPoints_BoxesTheRagdollHitsFillTheBonus_BombsBlast()
+	public void CrashPoints_BoxesTheRagdollHitsFillTheBonus_BombsBlast()
 	{
 		Play.Start();
 		Play.Run("tap");
@@ -236,7 +236,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job11_GameOverScreen_ShowsScoreAndTheChallengeResult()
+	public void GameOverScreen_ShowsScoreAndTheChallengeResult()
 	{
 		Play.Start();
 		Play.Run("tap");
@@ -259,7 +259,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job12_Challenges_AMetChallengeShowsTheNextOneOnTheNextRun()
+	public void Challenges_AMetChallengeShowsTheNextOneOnTheNextRun()
 	{
 		Play.Start(1, null, ("CurChal", 1));
 		Play.Run("tap");
@@ -271,7 +271,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job13_ChallengeModeToggle_OffMeansNoPanelAndNoResult()
+	public void ChallengeModeToggle_OffMeansNoPanelAndNoResult()
 	{
 		Play.Start();
 		Assert.Equal("Toggle_On", Gui.SettingsChallengeButton.sprite.name);
@@ -289,7 +289,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job14_Mute_IsStoredAndSurvivesPauseTutorialAndBackground()
+	public void Mute_IsStoredAndSurvivesPauseTutorialAndBackground()
 	{
 		Play.Start();
 		Play.Run("tap", "mute");
@@ -313,7 +313,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job15_SettingsPanel_OpensAndClosesOverTheGameOverScreen()
+	public void SettingsPanel_OpensAndClosesOverTheGameOverScreen()
 	{
 		Play.Start();
 		Play.Run("tap");
@@ -329,7 +329,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job16_SkaterSelect_OnlyUnlockedSkatersAndTheChoiceIsKept()
+	public void SkaterSelect_OnlyUnlockedSkatersAndTheChoiceIsKept()
 	{
 		Play.Start(1, null, ("Char1", 1));
 		Play.Run("tap", "skaters");
@@ -348,7 +348,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job17_Pause_FreezesUntilATap_NotAfterGameOver()
+	public void Pause_FreezesUntilATap_NotAfterGameOver()
 	{
 		Play.Start();
 		Play.Run("tap");
@@ -367,7 +367,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job18_Retry_RestartsTheRunAndKeepsWhatIsStored()
+	public void Retry_RestartsTheRunAndKeepsWhatIsStored()
 	{
 		Play.Start();
 		Play.Run("tap");
@@ -386,7 +386,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job19_Share_WritesOnePngAndSendsTheScoreOnce()
+	public void Share_WritesOnePngAndSendsTheScoreOnce()
 	{
 		string data = Play.Start();
 		Play.Run("tap");
@@ -400,7 +400,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job20_Quit_ReportsTheButtonAndQuits()
+	public void Quit_ReportsTheButtonAndQuits()
 	{
 		Play.Start();
 		string quit = Play.Run("tap", "quit");
@@ -424,7 +424,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job21_Sounds_NamedEffectsScreamsLateUnknownLoggedSilentWhilePaused()
+	public void Sounds_NamedEffectsScreamsLateUnknownLoggedSilentWhilePaused()
 	{
 		Play.Start();
 		Play.Run("tap");
@@ -442,7 +442,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job22_AudioTrack_PlaysNowOrScheduledAndMeasuresRms()
+	public void AudioTrack_PlaysNowOrScheduledAndMeasuresRms()
 	{
 		Play.Start();
 		Play.Run("tap");
@@ -467,7 +467,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job23_Levels_UnlockOnlyAt28_HighScore_LoadLevel()
+	public void Levels_UnlockOnlyAt28_HighScore_LoadLevel()
 	{
 		Play.Start();
 		var level = new Level { levelNumber = 3 };
