@@ -53,14 +53,9 @@ public static class GameConsole
 				Frames(Seconds(argument));
 				break;
 			case "hold":
-				Input.SetTouch(true);
-				Frames(Seconds(argument));
-				Input.SetTouch(false);
-				Frames(FrameTime);
-				break;
 			case "tap":
 				Input.SetTouch(true);
-				Frames(FrameTime);
+				Frames(words[0] == "tap" ? FrameTime : Seconds(argument));
 				Input.SetTouch(false);
 				Frames(FrameTime);
 				break;
